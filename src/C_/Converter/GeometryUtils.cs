@@ -1,0 +1,20 @@
+using Rhino.Geometry;
+
+namespace Converter;
+
+internal static class GeometryUtils
+{
+    internal static BoundingBox UnionBoundingBoxes(IEnumerable<BoundingBox> boundingBoxes)
+    {
+        var boundingBox = BoundingBox.Empty;
+        foreach (var box in boundingBoxes)
+        {
+            if (box.IsValid)
+            {
+                boundingBox.Union(box);
+            }
+        }
+
+        return boundingBox;
+    }
+}
