@@ -4,7 +4,7 @@ namespace Converter;
 
 internal static class GeometryUtils
 {
-    internal static BoundingBox UnionBoundingBoxes(IEnumerable<BoundingBox> boundingBoxes)
+    internal static BoundingBox UnionBoundingBoxes(this IEnumerable<BoundingBox> boundingBoxes)
     {
         var boundingBox = BoundingBox.Empty;
         foreach (var box in boundingBoxes)

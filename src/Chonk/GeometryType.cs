@@ -1,0 +1,11 @@
+namespace Chonk;
+
+public enum GeometryType
+{
+    Polyline,
+    Circle,
+    Arc,
+    Ellipse,
+    Spline,
+    Other
+}
