@@ -217,9 +217,7 @@ public static class MultiConversion
 
     public static IEnumerable<IDocumentGeometry> CreateDocumentGeometries(IEnumerable<RhinoObject> rhinoObjects, ObjectTable objectTableDocument)
     {
-        Dictionary<string, RhinoObject> instanceDefinitions = objectTableDocument
-            .Where(o => o.ObjectType == ObjectType.InstanceDefinition)
-            .ToDictionary(idef => idef.Name, idef => idef);
+        Dictionary<string, BoundingBox> instanceDefinitions = CreateInstanceDefinitionBoundingBoxes(objectTableDocument.Document);
         foreach (RhinoObject rhinoObject in rhinoObjects)
         {
             ConversionResult conversionResult;
@@ -233,7 +231,7 @@ public static class MultiConversion
                     break;
                 case ObjectType.InstanceReference:
                     string definitionName = ((InstanceObject)rhinoObject).InstanceDefinition.Name;
-                    conversionResult = Conversion.DocumentGeometry((InstanceReferenceGeometry)rhinoObject.Geometry, rhinoObject.Id, definitionName, instanceDefinitions[definitionName].Geometry.GetBoundingBox(true));
+                    conversionResult = Conversion.DocumentGeometry((InstanceReferenceGeometry)rhinoObject.Geometry, rhinoObject.Id, definitionName, instanceDefinitions[definitionName]);
                     break;
                 case ObjectType.Mesh:
                     conversionResult = Conversion.DocumentGeometry((Mesh)rhinoObject.Geometry, rhinoObject.Id);

@@ -10,13 +10,11 @@ public class RhinoObject
     {
         Id = file3dmObject.Id;
         Geometry = file3dmObject.Geometry;
-        Name = file3dmObject.Name;
     }
 
     public Guid Id { get; }
     public GeometryBase Geometry { get; }
     public ObjectType ObjectType => Geometry.ObjectType;
-    public string Name { get; }
 }
 
 /// <summary>

@@ -168,4 +168,17 @@ public class MultiConversionTests
         Assert.DoesNotContain(Document.Ids[1], withoutCurves.Select(g => g.Id));
         Assert.Equal(3, withoutCurves.Length);
     }
+
+    [Fact]
+    public void StreamedObjectsAreConvertedInOrderAndUnsupportedTypesSkipped()
+    {
+        var doc = RhinoDoc.OpenHeadless(Document.Path);
+
+        var result = MultiConversion.CreateDocumentGeometries(doc.Objects, doc.Objects).ToArray();
+
+        Assert.Equal(Document.Ids.Take(4), result.Select(g => g.Id));
+        var block = Assert.IsType<DocumentGeometryBlockInstance>(result[3]);
+        Assert.Equal("Frame", block.InstanceDefinitionName);
+        Assert.Equal(PlacedFrameCorners, block.DescriptorPoints);
+    }
 }
