@@ -9,8 +9,6 @@ using Rhino.DocObjects.Tables;
 using Rhino.FileIO;
 using Rhino.Geometry;
 using Utils;
-using File3dmInstanceDefinitionTable = Rhino.FileIO.CommonComponentTable<Rhino.Geometry.InstanceDefinitionGeometry>;
-using File3dmObjectTable = Rhino.FileIO.CommonComponentTable<Rhino.FileIO.File3dmObject>;
 
 namespace Converter;
 
