@@ -4,12 +4,12 @@ namespace Converter;
 
 internal class ConversionResult
 {
-    internal ConversionResult(IDocumentGeometry? iDocumentGeometry, bool valid)
+    internal ConversionResult(IDocumentGeometry? documentGeometry, bool valid)
     {
-        IDocumentGeometry = iDocumentGeometry;
+        DocumentGeometry = documentGeometry;
         Valid = valid;
     }
 
-    internal IDocumentGeometry? IDocumentGeometry { get; }
+    internal IDocumentGeometry? DocumentGeometry { get; }
     internal bool Valid { get; }
 }

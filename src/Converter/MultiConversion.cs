@@ -157,7 +157,7 @@ public static class MultiConversion
     }
     
     private static IEnumerable<IDocumentGeometry> KeepValidConversionResults(this IEnumerable<ConversionResult> conversionResults) => 
-        conversionResults.Where(r => r.Valid).Select(r => r.IDocumentGeometry);
+        conversionResults.Where(r => r.Valid).Select(r => r.DocumentGeometry);
 
     private static void AddValidConversionWhenPossible(List<IDocumentGeometry> allDocumentGeometries, IList<RhinoObject> rhinoObjects, Func<RhinoObject, ConversionResult> converterFunc)
     {
@@ -245,7 +245,7 @@ public static class MultiConversion
             }
             if (conversionResult.Valid)
             {
-                yield return conversionResult.IDocumentGeometry;
+                yield return conversionResult.DocumentGeometry;
             }
         }
     }
