@@ -19,10 +19,10 @@ internal static partial class GeometryConversion
 
     internal static Curve[] Curves(this Hatch hatch)
     {
-        var allCurves1 = hatch.Get3dCurves(true);
-        var allCurves2 = hatch.Get3dCurves(false);
+        var outerCurves = hatch.Get3dCurves(true);
+        var innerCurves = hatch.Get3dCurves(false);
 
-        return Common.ConcatenateArrays(allCurves1, allCurves2);
+        return Common.ConcatenateArrays(outerCurves, innerCurves);
     }
 
     internal static List<GeometryType> Classify(this Curve curve)

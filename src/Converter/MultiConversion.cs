@@ -144,7 +144,7 @@ public static class MultiConversion
     private static Dictionary<string, BoundingBox> CreateInstanceDefinitionBoundingBoxes(RhinoDoc doc)
     {
         var result = new Dictionary<string, BoundingBox>();
-        var idefinitions = doc.InstanceDefinitions.Where(id => !id.IsDeleted);
+        var idefinitions = doc.InstanceDefinitions.Where(definition => !definition.IsDeleted);
         foreach (var idefinition in idefinitions)
         {
             BoundingBox definitionBoundingBox = ((InstanceDefinitionGeometry)idefinition).GetObjectIds()
