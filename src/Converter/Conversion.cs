@@ -27,10 +27,10 @@ public static partial class Conversion
     internal static ConversionResult DocumentGeometry(Brep brep, Guid id)
     {
         var descriptorPoints = brep.Faces.SelectMany(brepFace => brepFace.ToNurbsSurface().Points
-                .Select(p => p.Location.ToRhino3dmPoint())).ToList();
+                .Select(p => p.Location)).ToList();
 
         descriptorPoints.AddRange(brep.Edges.SelectMany(edge => edge.ToNurbsCurve().Points)
-            .Select(p => p.Location.ToRhino3dmPoint()));
+            .Select(p => p.Location));
 
         if (descriptorPoints.Count < 3)
         {

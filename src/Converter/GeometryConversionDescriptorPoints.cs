@@ -14,9 +14,4 @@ internal static partial class GeometryConversion
     {
         return instanceDefinitionBoundingBox.GetCorners().Select(corner => instanceReference.Xform * corner).ToArray();
     }
-
-    internal static Point3d ToRhino3dmPoint(this Point3d point)
-    {
-        return new Point3d(point.X, point.Y, point.Z);
-    }
 }
